@@ -3,10 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using SelbeRio.Common;
-using SelbeRio.Events;
-using SelbeRio.GameUtil;
-using SelbeRio.Visual;
+using EduUtils.Common;
+using EduUtils.Events;
+using EduUtils.GameUtil;
+using EduUtils.Visual;
 using TMPro;
 using Scripts.Interface;
 using System;
@@ -41,19 +41,19 @@ public class BubuJobenGame : MainGameScript<string>
 
     private const string letter = "j";
 
-    private SelbeRio.Sound.SoundClip goodFXSoundClip;
-    private SelbeRio.Sound.SoundClip badFXSoundClip;
+    private EduUtils.Sound.SoundClip goodFXSoundClip;
+    private EduUtils.Sound.SoundClip badFXSoundClip;
     
     void Start()
     {
-        SelbeRio.Sound.SoundManager.reset();
+        EduUtils.Sound.SoundManager.reset();
         
-        goodFXSoundClip = SelbeRio.Sound.SoundManager.getInstance().addSound(goodFXClip, "SFX");
+        goodFXSoundClip = EduUtils.Sound.SoundManager.getInstance().addSound(goodFXClip, "SFX");
         
         
-        badFXSoundClip = SelbeRio.Sound.SoundManager.getInstance().addSound(badFXClip, "SFX");
+        badFXSoundClip = EduUtils.Sound.SoundManager.getInstance().addSound(badFXClip, "SFX");
 
-        SelbeRio.Sound.SoundManager.getInstance().addSounds(imagesClips, "VOICE");
+        EduUtils.Sound.SoundManager.getInstance().addSounds(imagesClips, "VOICE");
         
         relistenButton.AddComponent<MouseEventSystem>().MouseEvent += DoRelisten;
         foreach (var button in answerButtons)
@@ -76,12 +76,12 @@ public class BubuJobenGame : MainGameScript<string>
         if (spawnedImage == null) return;
         if (imagesClips.Length == 0) return;
 
-        SelbeRio.Sound.Layer voiceLayer = SelbeRio.Sound.SoundManager.getInstance().getLayerByName("VOICE");
-        SelbeRio.Sound.SoundClip soundClip = voiceLayer.getSoundByName(spawnedImage.CurrentChild.name);
+        EduUtils.Sound.Layer voiceLayer = EduUtils.Sound.SoundManager.getInstance().getLayerByName("VOICE");
+        EduUtils.Sound.SoundClip soundClip = voiceLayer.getSoundByName(spawnedImage.CurrentChild.name);
 
-        if (SelbeRio.Sound.SoundManager.getInstance().IsPlaying(soundClip)) return;
+        if (EduUtils.Sound.SoundManager.getInstance().IsPlaying(soundClip)) return;
         
-        SelbeRio.Sound.SoundManager.getInstance().Play(soundClip);
+        EduUtils.Sound.SoundManager.getInstance().Play(soundClip);
     }
     
     IEnumerator Ask()
@@ -113,7 +113,7 @@ public class BubuJobenGame : MainGameScript<string>
         
         if (imagesClips.Length != 0)
         {
-            SelbeRio.Sound.SoundManager.getInstance().Play(SelbeRio.Sound.SoundManager.getInstance().getLayerByName("VOICE").getSoundByName(spawnedImage.CurrentChild.name));
+            EduUtils.Sound.SoundManager.getInstance().Play(EduUtils.Sound.SoundManager.getInstance().getLayerByName("VOICE").getSoundByName(spawnedImage.CurrentChild.name));
         }
 
         RegisterQuestion();

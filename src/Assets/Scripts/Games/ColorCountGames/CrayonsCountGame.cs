@@ -2,16 +2,16 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using SelbeRio.Visual;
+using EduUtils.Visual;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
-using SelbeRio;
-using SelbeRio.GameUtil;
-using SelbeRio.Events;
-using SelbeRio.Common;
-using SelbeRio.Sound;
+using EduUtils;
+using EduUtils.GameUtil;
+using EduUtils.Events;
+using EduUtils.Common;
+using EduUtils.Sound;
 
 public class CrayonsCountGame : global::Scripts.Interface.MainGameScript<int>
 {

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
 using UnityEngine;
-using SelbeRio;
-using SelbeRio.Events;
-using SelbeRio.GameUtil;
-using SelbeRio.Visual;
-using SelbeRio.Common;
-using SelbeRio.Sound;
+using EduUtils;
+using EduUtils.Events;
+using EduUtils.GameUtil;
+using EduUtils.Visual;
+using EduUtils.Common;
+using EduUtils.Sound;
 
 public class MaskFitGame :  global::Scripts.Interface.MainGameScript<GameObject>
 {

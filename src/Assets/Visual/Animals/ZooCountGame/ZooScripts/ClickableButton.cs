@@ -16,6 +16,7 @@ public class ClickableButton : MonoBehaviour
 
     void ClickableButtonTrigger(GameObject target, MouseEventType type)
     {
-        
+        if (type == MouseEventType.ENTER || type == MouseEventType.EXIT)
+            overTarget.SetActive(type == MouseEventType.ENTER);
     }
 }
