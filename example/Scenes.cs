@@ -286,7 +286,7 @@ public static class Scenes
         }
         game.imagesClips = Clips(words);
         game.imageSequence = images;
-        game.relistenButton = Relisten();
+        game.relistenButton = Button("Relisten", 7, 4);
         game.answerButtons = YesNo();
         game.toAsk = 3;
         return game;
@@ -384,6 +384,7 @@ public static class Scenes
         return new[] { Button("Yes", -3, -3), Button("No", 3, -3) };
     }
 
+    // FoundGLetterInWord's and ImagesWithLetterFGame's relisten button lights up under the mouse.
     private static GameObject Relisten()
     {
         GameObject button = Button("Relisten", 7, 4);

@@ -11,7 +11,6 @@ namespace DG.Tweening
 {
     public enum Ease
     {
-        Unset,
         Linear,
         OutQuad,
         OutExpo
@@ -29,8 +28,8 @@ namespace DG.Tweening
         internal bool xOnly;
         internal float jumpPower;
         internal int numJumps;
+        internal object id;
 
-        private object id;
         private Vector3 startValue;
         private bool hasStartValue;
         private float delay;
@@ -40,11 +39,6 @@ namespace DG.Tweening
         private bool playing = true;
         private bool autoKill = true;
         private TweenCallback onComplete;
-
-        internal object Id
-        {
-            get { return id; }
-        }
 
         public Tween SetDelay(float delay)
         {
@@ -224,7 +218,7 @@ namespace DG.Tweening
 
         public static List<Tween> TweensById(object id)
         {
-            return tweens.Where(x => Equals(x.Id, id)).ToList();
+            return tweens.Where(x => Equals(x.id, id)).ToList();
         }
 
         internal static Tween Add(Object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)
