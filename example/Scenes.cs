@@ -271,7 +271,7 @@ public static class Scenes
         game.wastePrefab = waste;
         game.positions = Places(27, 9);
         game.answers = new[] { Button("Plastic bin", -4, -3), Button("Paper bin", 0, -3), Button("Organic bin", 4, -3) };
-        game.stars = Stars(8);
+        game.stars = Stars(9);
         return game;
     }
 

@@ -205,13 +205,19 @@ public class GameTests : SceneTest
         string[] bins = { "Plastic bin", "Paper bin", "Organic bin" };
         for (int kind = 0; kind < 3; kind++)
         {
-            foreach (ObjectSequence waste in Shown("Waste(Clone)").Select(x => x.GetComponent<ObjectSequence>()).Where(x => x.CurrentChildIndex == kind).Take(8))
+            GameObject[] wastes = Shown("Waste(Clone)").Select(x => x.GetComponent<ObjectSequence>()).Where(x => x.CurrentChildIndex == kind)
+                .Select(x => x.CurrentChild.GetComponent<ObjectSequence>().CurrentChild).ToArray();
+            foreach (GameObject waste in wastes.Take(8))
             {
-                Click(waste.CurrentChild.GetComponent<ObjectSequence>().CurrentChild);
+                Click(waste);
             }
             Assert.Equal(8, Shown("Gold star").Count());
             if (kind == 0)
             {
+                Click(wastes[8]);
+                Assert.Equal(9, Shown("Gold star").Count());
+                Click(wastes[8]);
+                Assert.Equal(8, Shown("Gold star").Count());
                 Click(bins[1]);
                 Assert.Equal(2, Lives());
             }
