@@ -15,6 +15,13 @@ public class GameTests : SceneTest
         return Shown("Image(Clone)").Last().GetComponent<ObjectSequence>().CurrentChild.name;
     }
 
+    // The shown wastes of one kind, as the player clicks them.
+    private static GameObject[] Wastes(int kind)
+    {
+        return Shown("Waste(Clone)").Select(x => x.GetComponent<ObjectSequence>()).Where(x => x.CurrentChildIndex == kind)
+            .Select(x => x.CurrentChild.GetComponent<ObjectSequence>().CurrentChild).ToArray();
+    }
+
     private static GameObject Shape(GameObject mask, int index)
     {
         return mask.transform.GetChild(index).GetComponent<ObjectSequence>().CurrentChild;
@@ -205,8 +212,7 @@ public class GameTests : SceneTest
         string[] bins = { "Plastic bin", "Paper bin", "Organic bin" };
         for (int kind = 0; kind < 3; kind++)
         {
-            GameObject[] wastes = Shown("Waste(Clone)").Select(x => x.GetComponent<ObjectSequence>()).Where(x => x.CurrentChildIndex == kind)
-                .Select(x => x.CurrentChild.GetComponent<ObjectSequence>().CurrentChild).ToArray();
+            GameObject[] wastes = Wastes(kind);
             foreach (GameObject waste in wastes.Take(8))
             {
                 Click(waste);
@@ -351,9 +357,9 @@ public class GameTests : SceneTest
     public void WasteCollect_AWrongBinCostsOneLifeUntilAnotherBin_ThreeLose()
     {
         Play("WasteCollectGame");
-        foreach (ObjectSequence waste in Shown("Waste(Clone)").Select(x => x.GetComponent<ObjectSequence>()).Where(x => x.CurrentChildIndex == 0).Take(8))
+        foreach (GameObject waste in Wastes(0).Take(8))
         {
-            Click(waste.CurrentChild.GetComponent<ObjectSequence>().CurrentChild);
+            Click(waste);
         }
         Click("Paper bin");
         Click("Paper bin");
