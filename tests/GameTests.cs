@@ -357,10 +357,13 @@ public class GameTests : SceneTest
     public void WasteCollect_AWrongBinCostsOneLifeUntilAnotherBin_ThreeLose()
     {
         Play("WasteCollectGame");
+        // A paper picked first and then unpicked leaves eight plastic ones: the Paper bin is wrong.
+        Click(Wastes(1)[0]);
         foreach (GameObject waste in Wastes(0).Take(8))
         {
             Click(waste);
         }
+        Click(Wastes(1)[0]);
         Click("Paper bin");
         Click("Paper bin");
         Assert.Equal(2, Lives());

@@ -70,7 +70,7 @@ public class WasteCollectGame : MainGameScript<string>
                     lastTarget = null;
                 }
 
-                if (Array.IndexOf(answers, target) == selectedType)
+                if (selectedWaste.Count > 0 && Array.IndexOf(answers, target) == selectedWaste[0].CurrentChildIndex)
                 {
                     int first = (int)selectedWaste[0].CurrentChildIndex;
                     if (selectedWaste.All(temp => temp.CurrentChildIndex == first)
