@@ -89,9 +89,9 @@ public class TradesGame : MainGameScript<string>
         }
         
         yield return new WaitForEndOfFrame();
-        var c = Random.value >= 0.5f;
+        var good = Random.value >= 0.5f;
         spawnedImage = Instantiate(imageSequence);
-        spawnedImage.setCurrentChildIndex(c ? goodRandom.getRandom(false) : badRandom.getRandom(false));
+        spawnedImage.setCurrentChildIndex(good ? goodRandom.getRandom(false) : badRandom.getRandom(false));
 
         _2dxFX_NewTeleportation2 effect = spawnedImage.CurrentChild.GetComponent<_2dxFX_NewTeleportation2>();
         DOTween.To(() => effect._Fade, x => effect._Fade = x, 0, 0.5f).SetDelay(0.75f).OnComplete(() =>
@@ -112,9 +112,9 @@ public class TradesGame : MainGameScript<string>
         {
             if (!canClick) return;
             if (gameIsDead) return;
-            int a = System.Array.IndexOf(answerButtons, target);
+            int index = System.Array.IndexOf(answerButtons, target);
 
-            if (ContainsLetter(letter) && a == 0)
+            if (ContainsLetter(letter) && index == 0)
             {
                 canClick = false;
                 goodFXSoundClip.Play();
@@ -123,9 +123,9 @@ public class TradesGame : MainGameScript<string>
 
                 ParticleSystemCleaner stars =
                     Instantiate(starsFX, imageSequence.transform.position, transform.rotation);
-                stars.ParticleSystemDone += BubuJobenGame_ParticleSystemDone;
+                stars.ParticleSystemDone += TradesGame_ParticleSystemDone;
             }
-            else if (ContainsLetter(letter) && a == 1)
+            else if (ContainsLetter(letter) && index == 1)
             {
                 if (IsUniqueBadAnswer(spawnedImage.CurrentChild.name))
                 {
@@ -135,7 +135,7 @@ public class TradesGame : MainGameScript<string>
                     TakeLife();
                 }
             }
-            else if (!ContainsLetter(letter) && a == 0)
+            else if (!ContainsLetter(letter) && index == 0)
             {
                 if (IsUniqueBadAnswer(spawnedImage.CurrentChild.name))
                 {
@@ -155,7 +155,7 @@ public class TradesGame : MainGameScript<string>
 
                 ParticleSystemCleaner stars =
                     Instantiate(starsFX, imageSequence.transform.position, transform.rotation);
-                stars.ParticleSystemDone += BubuJobenGame_ParticleSystemDone;
+                stars.ParticleSystemDone += TradesGame_ParticleSystemDone;
             }
         }
     }
@@ -174,7 +174,7 @@ public class TradesGame : MainGameScript<string>
         }
     }
 
-    void BubuJobenGame_ParticleSystemDone(ParticleSystemEvent target)
+    void TradesGame_ParticleSystemDone(ParticleSystemEvent target)
     {
         asked++;
         if (asked >= toAsk)

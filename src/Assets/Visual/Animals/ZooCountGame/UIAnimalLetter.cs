@@ -86,9 +86,9 @@ public class UIAnimalLetter : MainGameScript<string>
         }
         
         yield return new WaitForEndOfFrame();
-        var c = Random.value >= 0.5f;
+        var good = Random.value >= 0.5f;
         spawnedImage = Instantiate(imageSequence);
-        spawnedImage.setCurrentChildIndex(c ? goodRandom.getRandom(false) : badRandom.getRandom(false));
+        spawnedImage.setCurrentChildIndex(good ? goodRandom.getRandom(false) : badRandom.getRandom(false));
 
         _2dxFX_NewTeleportation2 effect = spawnedImage.CurrentChild.GetComponent<_2dxFX_NewTeleportation2>();
         DOTween.To(() => effect._Fade, x => effect._Fade = x, 0, 0.5f).SetDelay(0.75f).OnComplete(() =>
@@ -109,9 +109,9 @@ public class UIAnimalLetter : MainGameScript<string>
         {
             if (!canClick) return;
             if (gameIsDead) return;
-            int a = System.Array.IndexOf(answerButtons, target);
+            int index = System.Array.IndexOf(answerButtons, target);
 
-            if (ContainsLetter(letter) && a == 0)
+            if (ContainsLetter(letter) && index == 0)
             {
                 canClick = false;
                 goodFXSoundClip.Play();
@@ -120,9 +120,9 @@ public class UIAnimalLetter : MainGameScript<string>
 
                 ParticleSystemCleaner stars =
                     Instantiate(starsFX, imageSequence.transform.position, transform.rotation);
-                stars.ParticleSystemDone += BubuJobenGame_ParticleSystemDone;
+                stars.ParticleSystemDone += UIAnimalLetter_ParticleSystemDone;
             }
-            else if (ContainsLetter(letter) && a == 1)
+            else if (ContainsLetter(letter) && index == 1)
             {
                 if (IsUniqueBadAnswer(spawnedImage.CurrentChild.name))
                 {
@@ -132,7 +132,7 @@ public class UIAnimalLetter : MainGameScript<string>
                     TakeLife();
                 }
             }
-            else if (!ContainsLetter(letter) && a == 0)
+            else if (!ContainsLetter(letter) && index == 0)
             {
                 if (IsUniqueBadAnswer(spawnedImage.CurrentChild.name))
                 {
@@ -152,7 +152,7 @@ public class UIAnimalLetter : MainGameScript<string>
 
                 ParticleSystemCleaner stars =
                     Instantiate(starsFX, imageSequence.transform.position, transform.rotation);
-                stars.ParticleSystemDone += BubuJobenGame_ParticleSystemDone;
+                stars.ParticleSystemDone += UIAnimalLetter_ParticleSystemDone;
             }
         }
     }
@@ -171,7 +171,7 @@ public class UIAnimalLetter : MainGameScript<string>
         }
     }
 
-    void BubuJobenGame_ParticleSystemDone(ParticleSystemEvent target)
+    void UIAnimalLetter_ParticleSystemDone(ParticleSystemEvent target)
     {
         asked++;
         if (asked >= toAsk)
