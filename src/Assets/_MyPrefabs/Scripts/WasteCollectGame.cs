@@ -72,7 +72,7 @@ public class WasteCollectGame : MainGameScript<string>
 
                 if (selectedWaste.Count > 0 && Array.IndexOf(answers, target) == selectedWaste[0].CurrentChildIndex)
                 {
-                    int first = (int)selectedWaste[0].CurrentChildIndex;
+                    int first = selectedWaste[0].CurrentChildIndex;
                     if (selectedWaste.All(temp => temp.CurrentChildIndex == first)
                      && selectedWaste.Count == totalCount)
                     {
@@ -223,10 +223,10 @@ public class WasteCollectGame : MainGameScript<string>
             {
                 ObjectSequence parentWaste =
                   target.transform.parent.parent.GetComponent<ObjectSequence>();
-                ObjectSequence[] childrenString =
+                ObjectSequence[] childSequences =
                   parentWaste.GetComponentsInChildren<ObjectSequence>(true);
                 ObjectSequence childWaste = parentWaste.CurrentChild.GetComponent<ObjectSequence>();
-                int currentChildIndex = Array.IndexOf(childrenString, childWaste) - 1;
+                int currentChildIndex = Array.IndexOf(childSequences, childWaste) - 1;
                 clickFXSoundClip.Play();
                 lastTarget = null;
                 if (selectedType == -1)
@@ -307,22 +307,22 @@ public class WasteCollectGame : MainGameScript<string>
         outline.setCurrentChildIndex(target.CurrentChildIndex);
         ObjectSequence outlineChild =
           outline.CurrentChild.GetComponent<ObjectSequence>();
-        int targetChildIndex = (int)target.CurrentChild.GetComponent<ObjectSequence>().CurrentChildIndex;
+        int targetChildIndex = target.CurrentChild.GetComponent<ObjectSequence>().CurrentChildIndex;
         outlineChild.setCurrentChildIndex(targetChildIndex);
         SpriteRenderer outlineChildRenderer =
           outlineChild.CurrentChild.GetComponent<SpriteRenderer>();
-        SpriteRenderer MonsterRenderer =
+        SpriteRenderer wasteRenderer =
           target.CurrentChild
           .GetComponent<ObjectSequence>().CurrentChild
           .GetComponent<SpriteRenderer>();
         if (isSelectAction)
         {
-            MonsterRenderer.sortingOrder = 1;
+            wasteRenderer.sortingOrder = 1;
             outlineChildRenderer.sortingOrder = 0;
         }
         else
         {
-            MonsterRenderer.sortingOrder = 0;
+            wasteRenderer.sortingOrder = 0;
             outlineChildRenderer.sortingOrder = -1;
         }
 
