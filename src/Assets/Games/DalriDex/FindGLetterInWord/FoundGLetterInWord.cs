@@ -52,7 +52,7 @@ public class FoundGLetterInWord : MainGameScript<int>
         relistenButton.AddComponent<MouseEventSystem>().MouseEvent += OnRelistenClick;
         MouseEventProccessor.Instance.captureMouseMouveEvents = true;
 
-        imageRandomnes = new Randomizer((Array)imagesSequence.children, false);
+        imageRandomnes = new Randomizer(imagesSequence.children, false);
 
         Ask();
     }

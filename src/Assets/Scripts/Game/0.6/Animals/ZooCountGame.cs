@@ -44,7 +44,7 @@ public class ZooCountGame : MainGameScript<string>
     
     //Sound
     SoundClip goodFXSoundClip;
-    SoundClip badFXSoundClipp;
+    SoundClip badFXSoundClip;
     
     bool canClick;
     
@@ -52,7 +52,7 @@ public class ZooCountGame : MainGameScript<string>
     {
         SoundManager.reset();
         goodFXSoundClip = SoundManager.getInstance().addSound(goodFXClip, "SFX");
-        badFXSoundClipp = SoundManager.getInstance().addSound(badFXClip, "SFX");
+        badFXSoundClip = SoundManager.getInstance().addSound(badFXClip, "SFX");
         
         truck.OnTruckArrived += Truck_OnTruckArrived;
         truck.OnTruckReturned += Truck_OnTruckReturned;
@@ -128,7 +128,7 @@ public class ZooCountGame : MainGameScript<string>
                     }
                     else
                     {
-                        badFXSoundClipp.Play();
+                        badFXSoundClip.Play();
                     }
                 }
             }

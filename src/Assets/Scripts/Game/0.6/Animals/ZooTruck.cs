@@ -115,7 +115,7 @@ public class ZooTruck : MonoBehaviour
             }
             else
             {
-                if (int.Parse(bottomCageNumber.CurrentChild.name) != 0)
+                if (int.Parse(bottomCageNumber.CurrentChild.name) != min)
                 {
                     OnNumberValueChanged?.Invoke(-1);
                     bottomCageNumber.setCurrentChildIndex(bottomCageNumber.CurrentChildIndex - 1);
