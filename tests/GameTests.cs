@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job: the example's scene, played through mouse messages as a player would.
+/// One test a game: the example's scene, played through mouse messages as a player would.
 /// </summary>
 public class GameTests : SceneTest
 {
