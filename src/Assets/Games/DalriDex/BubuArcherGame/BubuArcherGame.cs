@@ -70,8 +70,8 @@ public class BubuArcherGame : MainGameScript<string>
         archer = arrow.parent.GetComponent<MouseLook>();
         arrowDefaultPosition = arrow.localPosition;
 
-        goodElements = archerTargets[0].SavedComponents[0] as ObjectSequence;
-        badElements = archerTargets[0].SavedComponents[1] as ObjectSequence;
+        goodElements = archerTargets[0].SavedComponents[goodChildIndex] as ObjectSequence;
+        badElements = archerTargets[0].SavedComponents[badChildIndex] as ObjectSequence;
         goodElementRandom = new Randomizer(goodElements.children, false);
         badElementRandom = new Randomizer(badElements.children, false);
 
@@ -96,10 +96,10 @@ public class BubuArcherGame : MainGameScript<string>
         foreach (ObjectSequence target in archerTargets)
         {
 
-            if (archerTargets.First() == target) // Position of good indexOf
+            if (archerTargets.First() == target) // Position of good index
             {
                 target.setCurrentChildIndex(goodChildIndex);
-                (target.SavedComponents[0] as ObjectSequence).setCurrentChildIndex(goodElementRandom.getRandom());
+                (target.SavedComponents[goodChildIndex] as ObjectSequence).setCurrentChildIndex(goodElementRandom.getRandom());
             } else
             {
                 target.setCurrentChildIndex(badChildIndex);
