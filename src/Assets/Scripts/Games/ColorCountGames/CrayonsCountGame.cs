@@ -12,8 +12,9 @@ using EduUtils.GameUtil;
 using EduUtils.Events;
 using EduUtils.Common;
 using EduUtils.Sound;
+using Scripts.Interface;
 
-public class CrayonsCountGame : global::Scripts.Interface.MainGameScript<int>
+public class CrayonsCountGame : MainGameScript<int>
 {
     public bool UseLifeHud = true;
     

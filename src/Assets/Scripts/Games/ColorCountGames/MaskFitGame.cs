@@ -9,8 +9,9 @@ using EduUtils.GameUtil;
 using EduUtils.Visual;
 using EduUtils.Common;
 using EduUtils.Sound;
+using Scripts.Interface;
 
-public class MaskFitGame :  global::Scripts.Interface.MainGameScript<GameObject>
+public class MaskFitGame : MainGameScript<GameObject>
 {
     private const int differences = 7;
     
