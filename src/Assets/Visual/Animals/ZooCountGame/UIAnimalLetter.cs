@@ -70,7 +70,7 @@ public class UIAnimalLetter : MainGameScript<string>
             if (!canClick) return;
             if (gameIsDead) return;
             if (spawnedImage == null) return;
-            if (!(imagesClips.Length > 0)) return;
+            if (imagesClips.Length == 0) return;
             if (SoundManager.getInstance().IsPlaying(SoundManager.getInstance().getLayerByName("VOICE").getSoundByName(spawnedImage.CurrentChild.name))) return;
             SoundManager.getInstance().Play(SoundManager.getInstance().getLayerByName("VOICE").getSoundByName(spawnedImage.CurrentChild.name));
         }
